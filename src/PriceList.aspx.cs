@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Down.Entity;
 using GYQM.BS;
-using GCMS.DAL.Database;
 
 namespace Down
 {

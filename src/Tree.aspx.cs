@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Data.SqlClient;
-using GCMS.Interface;
 
 namespace Down
 {

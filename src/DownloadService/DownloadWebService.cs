@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Xml.Serialization ; 
-using GCMS.GetProductClass;
 using System.Web.Services;
 
 namespace Down.DownloadService

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using System.Web;
+
+namespace Down.Tests
+{
+	// Drives the running site as a browser does: GET a page, then post its form back with the
+	// fields the page holds (hidden state, text boxes, chosen options, ticked boxes).
+	public class Browser
+	{
+		public const string Site = "http://127.0.0.1:8080/";
+		private readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, CookieContainer = new CookieContainer() });
+		private string url;
+		public string Html;
+		public Dictionary<string, string> Fields = new Dictionary<string, string>();
+
+		public string Get(string page)
+		{
+			url = Site + page;
+			return Load(client.GetAsync(url).Result);
+		}
+
+		// Posts the form back as a click on the named button, or as __doPostBack(target, argument).
+		public string Click(string button, Dictionary<string, string> changes = null)
+		{
+			return Post(changes, button, null, null);
+		}
+
+		public string PostBack(string target, string argument, Dictionary<string, string> changes = null)
+		{
+			return Post(changes, null, target, argument);
+		}
+
+		private string Post(Dictionary<string, string> changes, string button, string target, string argument)
+		{
+			var form = new Dictionary<string, string>(Fields);
+			if (changes != null)
+				foreach (var c in changes)
+				{
+					if (c.Value == null) form.Remove(c.Key); else form[c.Key] = c.Value;
+				}
+			if (button != null) form[button] = "x";
+			form["__EVENTTARGET"] = target ?? "";
+			form["__EVENTARGUMENT"] = argument ?? "";
+			var action = Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value;
+			url = new Uri(new Uri(url), HttpUtility.HtmlDecode(action)).ToString();
+			return Load(client.PostAsync(url, new FormUrlEncodedContent(form)).Result);
+		}
+
+		private string Load(HttpResponseMessage response)
+		{
+			Html = response.Content.ReadAsStringAsync().Result;
+			if (response.StatusCode != HttpStatusCode.OK)
+				throw new Exception(url + " answered " + response.StatusCode + "\n" + Html);
+			Fields.Clear();
+			foreach (Match m in Regex.Matches(Html, "<input[^>]*>"))
+			{
+				string type = Attr(m.Value, "type") ?? "text", name = Attr(m.Value, "name");
+				if (name == null || type == "submit" || type == "button" || type == "image") continue;
+				if ((type == "checkbox" || type == "radio") && !m.Value.Contains("checked")) continue;
+				Fields[name] = Attr(m.Value, "value") ?? (type == "checkbox" ? "on" : "");
+			}
+			foreach (Match m in Regex.Matches(Html, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+			{
+				var chosen = Regex.Match(m.Groups[2].Value, "<option[^>]*selected[^>]*value=\"([^\"]*)\"");
+				if (!chosen.Success) chosen = Regex.Match(m.Groups[2].Value, "<option[^>]*value=\"([^\"]*)\"");
+				if (chosen.Success && !m.Value.Contains("multiple")) Fields[HttpUtility.HtmlDecode(m.Groups[1].Value)] = HttpUtility.HtmlDecode(chosen.Groups[1].Value);
+			}
+			foreach (Match m in Regex.Matches(Html, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
+				Fields[HttpUtility.HtmlDecode(m.Groups[1].Value)] = HttpUtility.HtmlDecode(m.Groups[2].Value.TrimStart('\r', '\n'));
+			return Html;
+		}
+
+		private static string Attr(string tag, string name)
+		{
+			var m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
+			return m.Success ? HttpUtility.HtmlDecode(m.Groups[1].Value) : null;
+		}
+	}
+}
