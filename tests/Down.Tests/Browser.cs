@@ -34,6 +34,18 @@ namespace Down.Tests
 			return Post(changes, null, target, argument);
 		}
 
+		// The __doPostBack target of the link with linkText in the grid row that shows rowText.
+		public string RowLink(string rowText, string linkText)
+		{
+			foreach (Match row in Regex.Matches(Html, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline))
+			{
+				if (!row.Value.Contains(rowText)) continue;
+				var link = Regex.Match(row.Value, "__doPostBack\\((?:'|&#39;)([^'&]*)(?:'|&#39;)[^>]*>" + Regex.Escape(linkText) + "</a>");
+				if (link.Success) return link.Groups[1].Value;
+			}
+			throw new Exception("no " + linkText + " link in a row with " + rowText + "\n" + Html);
+		}
+
 		private string Post(Dictionary<string, string> changes, string button, string target, string argument)
 		{
 			var form = new Dictionary<string, string>(Fields);
