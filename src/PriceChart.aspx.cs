@@ -23,7 +23,7 @@ namespace Down
 			else
 			{
 				lblTitle.Text = "参数错误，无法显示图表。";
-				Response.End();
+				return;
 			}
 
 			if(!IsPostBack)
@@ -40,7 +40,7 @@ namespace Down
 					if(product == string.Empty || market == string.Empty)
 					{
 						lblTitle.Text = "参数错误，无法显示图表。";
-						Response.End();
+						return;
 					}
 
 					lblTitle.Text = string.Format("{0}的{1}在{2}到{3}之间的价格走势", market, product, st.ToShortDateString(), et.ToShortDateString());

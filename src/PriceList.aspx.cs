@@ -209,6 +209,7 @@ namespace Down
 				u.Add("area_id", ddlMarket.SelectedItem.Value);
 				u.Add("Product_desc", ddlProduct.SelectedItem.Text);
 				u.Add("Area_desc", ddlMarket.SelectedItem.Text);
+				u.Add("Time_id", DateTime.Parse(txtDate.Text).ToString("yyyyMMdd"));
 
 
 				Down.Entity.Price p = Down.Entity.Price.Instance;

@@ -17,6 +17,14 @@ namespace Down.Tests
 		public string Html;
 		public Dictionary<string, string> Fields = new Dictionary<string, string>();
 
+		// Form changes as name, value pairs.
+		public static Dictionary<string, string> Set(params string[] pairs)
+		{
+			var d = new Dictionary<string, string>();
+			for (int i = 0; i < pairs.Length; i += 2) d[pairs[i]] = pairs[i + 1];
+			return d;
+		}
+
 		public string Get(string page)
 		{
 			url = Site + page;
@@ -46,6 +54,16 @@ namespace Down.Tests
 			throw new Exception("no " + linkText + " link in a row with " + rowText + "\n" + Html);
 		}
 
+		// The name of the check box in the grid row that shows rowText.
+		public string RowCheckBox(string rowText)
+		{
+			foreach (Match row in Regex.Matches(Html, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline))
+				if (row.Value.Contains(rowText))
+					return Attr(Regex.Match(row.Value, "<input[^>]*type=\"checkbox\"[^>]*>").Value, "name");
+			throw new Exception("no row with " + rowText);
+		}
+
+		// Values joined by '\n' go as several (a list box that takes many).
 		private string Post(Dictionary<string, string> changes, string button, string target, string argument)
 		{
 			var form = new Dictionary<string, string>(Fields);
@@ -59,7 +77,11 @@ namespace Down.Tests
 			form["__EVENTARGUMENT"] = argument ?? "";
 			var action = Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value;
 			url = new Uri(new Uri(url), HttpUtility.HtmlDecode(action)).ToString();
-			return Load(client.PostAsync(url, new FormUrlEncodedContent(form)).Result);
+			var pairs = new List<KeyValuePair<string, string>>();
+			foreach (var f in form)
+				foreach (var v in f.Value.Split('\n'))
+					pairs.Add(new KeyValuePair<string, string>(f.Key, v));
+			return Load(client.PostAsync(url, new FormUrlEncodedContent(pairs)).Result);
 		}
 
 		private string Load(HttpResponseMessage response)

@@ -2,18 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Xunit;
+using static Down.Tests.Browser;
 
 namespace Down.Tests
 {
 	public class ConfigTests
 	{
-		static Dictionary<string, string> Set(params string[] pairs)
-		{
-			var d = new Dictionary<string, string>();
-			for (int i = 0; i < pairs.Length; i += 2) d[pairs[i]] = pairs[i + 1];
-			return d;
-		}
-
 		[Fact]
 		public void DownloadSettingsAreShownCheckedSavedAndTheDownloadIsStarted()
 		{
