@@ -58,7 +58,7 @@ namespace Down
             lblSqlstr.Text = sqlstr;
             lblSqlstrType.Text = 0.ToString();
             dgInfo.CurrentPageIndex = page;
-            dgInfo.DataSource = SQLHelper.ExecuteDataTable(StringHelper.Datastring, sqlstr, 10, 0, dgInfo.VirtualItemCount, "ID_Page", null);
+            dgInfo.DataSource = SQLHelper.ExecuteDataTable(StringHelper.Datastring, sqlstr, 10, page, dgInfo.VirtualItemCount, "ID_Page", null);
             dgInfo.DataBind();
         }
 
@@ -73,7 +73,7 @@ namespace Down
             lblSqlstrType.Text = 2.ToString();
             dgInfo.CurrentPageIndex = page;
             dgInfo.DataSource = SQLHelper.ExecuteDataSet(StringHelper.Datastring, System.Data.CommandType.Text, sqlstr, 10, 0, null);
-            dgInfo.DataSource = SQLHelper.ExecuteDataTable(StringHelper.Datastring, sqlstr, 10, 0, dgInfo.VirtualItemCount, "ID_Page", null);
+            dgInfo.DataSource = SQLHelper.ExecuteDataTable(StringHelper.Datastring, sqlstr, 10, page, dgInfo.VirtualItemCount, "ID_Page", null);
             dgInfo.DataBind();
         }
         private void SetOther(int page)
@@ -86,7 +86,7 @@ namespace Down
             lblSqlstr.Text = sqlstr;
             lblSqlstrType.Text = 1.ToString();
             dgInfo.CurrentPageIndex = page;
-            dgInfo.DataSource = SQLHelper.ExecuteDataTable(StringHelper.Datastring, sqlstr, 10, 0, dgInfo.VirtualItemCount, "ID_Page", null);
+            dgInfo.DataSource = SQLHelper.ExecuteDataTable(StringHelper.Datastring, sqlstr, 10, page, dgInfo.VirtualItemCount, "ID_Page", null);
             dgInfo.DataBind();
         }
 
@@ -147,7 +147,7 @@ namespace Down
 			if (e.Item.ItemType == System.Web.UI.WebControls.ListItemType.Item || e.Item.ItemType == System.Web.UI.WebControls.ListItemType.AlternatingItem )
 			{
 				System.Web.UI.WebControls.HyperLink hp =((System.Web.UI.WebControls.HyperLink)e.Item.Cells[2].Controls[0]);
-				hp.Attributes.Add("OnClick",string.Format("open('Technological.aspx?id={0}','信息定制','toolbar=no,width=430,height=450,scrollbars=yes')",e.Item.Cells[5].Text));
+				hp.Attributes.Add("OnClick",string.Format("open('TechnologicalInfo.aspx?id={0}','信息定制','toolbar=no,width=430,height=450,scrollbars=yes')",e.Item.Cells[5].Text));
 				System.Web.UI.WebControls.LinkButton lbk =((System.Web.UI.WebControls.LinkButton)e.Item.Cells[4].Controls[0]);
 				lbk.Attributes.Add("OnClick",string.Format("return confirm('确认删除“{0}”吗？');",hp.Text));
 			}

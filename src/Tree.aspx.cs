@@ -354,7 +354,7 @@ namespace Down
 		{
 			if (e.Item.ItemType == System.Web.UI.WebControls.ListItemType.Item || e.Item.ItemType == System.Web.UI.WebControls.ListItemType.AlternatingItem )
 			{
-				((System.Web.UI.WebControls.HyperLink)e.Item.Cells[0].Controls[0]).Attributes.Add("OnClick",string.Format("open('Technological.aspx?id={0}','信息定制','toolbar=no,width=430,height=450,scrollbars=yes')",e.Item.Cells[2].Text));
+				((System.Web.UI.WebControls.HyperLink)e.Item.Cells[0].Controls[0]).Attributes.Add("OnClick",string.Format("open('TechnologicalInfo.aspx?id={0}','信息定制','toolbar=no,width=430,height=450,scrollbars=yes')",e.Item.Cells[2].Text));
 			}
 		}
 	}

@@ -14,6 +14,7 @@ namespace Down.Tests
 		public const string Site = "http://127.0.0.1:8080/";
 		private readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, CookieContainer = new CookieContainer() });
 		private string url;
+		public string Url { get { return url; } }
 		public string Html;
 		public Dictionary<string, string> Fields = new Dictionary<string, string>();
 
@@ -87,6 +88,7 @@ namespace Down.Tests
 		private string Load(HttpResponseMessage response)
 		{
 			Html = response.Content.ReadAsStringAsync().Result;
+			url = response.RequestMessage.RequestUri.ToString();
 			if (response.StatusCode != HttpStatusCode.OK)
 				throw new Exception(url + " answered " + response.StatusCode + "\n" + Html);
 			Fields.Clear();

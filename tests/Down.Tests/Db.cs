@@ -22,6 +22,24 @@ namespace Down.Tests
 			return SQLHelper.ExecuteNonQuery(Connection, CommandType.Text, sql, parameters);
 		}
 
+		// INSERT INTO table from column, value pairs.
+		public static void Insert(string table, params object[] pairs)
+		{
+			var names = new System.Collections.Generic.List<string>();
+			var parameters = new System.Collections.Generic.List<SqlParameter>();
+			for (int i = 0; i < pairs.Length; i += 2)
+			{
+				names.Add("[" + pairs[i] + "]");
+				parameters.Add(new SqlParameter("@p" + i, pairs[i + 1]));
+			}
+			Run("INSERT INTO [" + table + "] (" + string.Join(",", names) + ") VALUES (" + string.Join(",", parameters.ConvertAll(p => p.ParameterName)) + ")", parameters.ToArray());
+		}
+
+		public static int Count(string table, string where)
+		{
+			return System.Convert.ToInt32(Scalar("SELECT count(*) FROM [" + table + "] WHERE " + where));
+		}
+
 		public static object Scalar(string sql, params SqlParameter[] parameters)
 		{
 			return SQLHelper.ExecuteScalar(Connection, CommandType.Text, sql, parameters);
