@@ -63,9 +63,9 @@ namespace Down
                 req.AddField("username", dr.UserName);
                 req.AddField("password", dr.Password);
                 SRWebClient wc = new SRWebClient();
-                wc.Request("http://infoportal.example/portal/member/inc/login.jsp", req);
+                wc.Request("http://sdhy.agri.gov.cn/sdhy/member/inc/login.jsp", req);
                 Technological tech = Technological.Instance;
-                string url = "http://infoportal.example/portal/member/dingzhi/download.jsp?action=down&id={0}&from=warm";
+                string url = "http://sdhy.agri.gov.cn/sdhy/member/dingzhi/download.jsp?action=down&id={0}&from=warm";
                 string path = "xml/{0}.zip";
                 try
                 {
@@ -143,9 +143,9 @@ namespace Down
 
                     string filename_price = Server.MapPath(string.Format(@"xml/price_xml_{0}.xml", newTime));
 
-                    string url_gongqiu = @"http://infoportal.example/portal/member/download/download.jsp?submit=download&filename=D:\portal\cmsdata\send\market\gongqiu_xml_{0}.xml";
+                    string url_gongqiu = @"http://sdhy.agri.gov.cn/sdhy/member/download/download.jsp?submit=download&filename=D:\sdhy\cmsdata\send\market\gongqiu_xml_{0}.xml";
 
-                    string url_price = @"http://infoportal.example/portal/member/download/download.jsp?submit=download&filename=D:\portal\cmsdata\send\price\price_xml_{0}.xml";
+                    string url_price = @"http://sdhy.agri.gov.cn/sdhy/member/download/download.jsp?submit=download&filename=D:\sdhy\cmsdata\send\price\price_xml_{0}.xml";
                     try
                     {
                         //供求信息
@@ -251,7 +251,7 @@ namespace Down
                         req.AddField("fanwei", tmprow[10].ToString());
                         req.AddField("su", "提交");
                         req.AddField("yuyin", tmprow[2].ToString());
-                        wc.Request("http://infoportal.example/portal/member/shangchuan/article_input.jsp", req);
+                        wc.Request("http://sdhy.agri.gov.cn/sdhy/member/shangchuan/article_input.jsp", req);
                         string Sqlupdate = "UPDATE [KeJiXX] SET IsUpLoad = '1' WHERE Info_ID = @InfoID AND ID = @ID";
                         SQLHelper.ExecuteNonQuery(StringHelper.Datastring, CommandType.Text, Sqlupdate, new SqlParameter[] { new SqlParameter("@InfoID", tmprow[1]), new SqlParameter("@ID", tmprow[0]) });
                     }

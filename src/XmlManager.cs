@@ -325,7 +325,7 @@ namespace Down
 		}
 
 
-		private static string configfile="Download.config";
+		private static string configfile="~/Download.config";
 
 		public  static void AnalyseXML(string fileName,InfoTableBase itb,bool flag)
 		{

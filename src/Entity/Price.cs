@@ -229,7 +229,7 @@ namespace Down.Entity
         #region 删除老价格数据
         public void deleteOldPriceInfo(int priceHoldMonth)
         {
-            string strSql = string.Format("DELETE FROM [CaiLanZi] WHERE Time_id < '{0}'", DateTime.Now.AddMonths(priceHoldMonth * -1).ToShortDateString());
+            string strSql = string.Format("DELETE FROM [CaiLanZi] WHERE Time_id < '{0}'", DateTime.Now.AddMonths(priceHoldMonth * -1).ToString("yyyyMMdd"));
             SQLHelper.ExecuteNonQuery(datastring, CommandType.Text, strSql);
         }
         #endregion

@@ -63,13 +63,13 @@ namespace Down.Entity
 		{	
 			//如果是从本站下载上去的，就不再下载
 			//如果当前用户名等于下载过来的用户名，则不下载
-			if(info["Info_Source"]!=null && info["Info_Source"].ToString()==dr.UserName.Remove(6,2))
+			if(info["info_source"]!=null && info["info_source"].ToString()==dr.UserName.Remove(6,2))
 			{
 				return ;
 			}
 			
 			//如果数据库里面有记录，则不进行保存
-			string count=SQLHelper.ExecuteScalar(datastring,CommandType.Text,"Select count(*) From KejiXX Where Info_ID=@Info_ID",new SqlParameter[]{CreateParameter("@Info_ID",info["Info_ID"])}).ToString();
+			string count=SQLHelper.ExecuteScalar(datastring,CommandType.Text,"Select count(*) From KejiXX Where Info_ID=@Info_ID",new SqlParameter[]{CreateParameter("@Info_ID",info["info_id"])}).ToString();
 			if(int.Parse(count)>=1)
 			{
 				return ;

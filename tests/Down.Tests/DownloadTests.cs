@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+using static Down.Tests.Browser;
+
+namespace Down.Tests
+{
+	public class DownloadTests
+	{
+		static readonly DateTime Today = DateTime.Now.Date;
+
+		static Dictionary<string, string> Article(string infoID, string question, string source = "其它站")
+		{
+			return Set("id", "2009030" + infoID.Length, "info_id", infoID, "voice_service_number", "", "info_group", "种植业", "info_sort", "粮食作物",
+				"info_division", "水稻", "info_section", "栽培技术", "info_unit", "育秧", "operation_phase", "播种期", "info_source", source,
+				"info_adaptation", "北京,", "load_date", "2026-12-01 10:00:00", "question", question, "answer", "答" + question, "count", "3");
+		}
+
+		// The portal's articles for IDs A and B and its day files for the given days back from today.
+		static void PortalFiles(params int[] daysBack)
+		{
+			Portal.Clear();
+			Portal.File("dingzhi/A/a.xml", Article("a-1", "问a1"), Article("a-own", "本站问题", "downus"));
+			Portal.File("dingzhi/B/b.xml", Article("b-1", "问b1"), Article("b-old", "新问题"));
+			foreach (int back in daysBack)
+			{
+				string day = Today.AddDays(-back).ToString("yyyyMMdd");
+				Portal.File("gongqiu_xml_" + day + ".xml", Set("kind_name", "供应", "i_title", "标题" + day, "i_contactor", "张三", "i_phone", "123",
+					"i_publish_time", Today.AddDays(-back).ToString("yyyy-MM-dd") + " 08:00:00"));
+				Portal.File("price_xml_" + day + ".xml", Set("time_id", day, "product_id", "1001", "product_desc", "白菜", "area_id", "110101", "area_desc", "北京新发地", "price", "1.5"));
+			}
+		}
+
+		static void ClearTables()
+		{
+			Db.Run("DELETE FROM [KejiXX]");
+			Db.Run("DELETE FROM [GongQiu]");
+			Db.Run("DELETE FROM [CaiLanZi]");
+			Db.Insert("KejiXX", "ID", "1", "Info_ID", "b-old", "Question", "旧问题", "IsUpLoad", "1");
+			Db.Insert("CaiLanZi", "Product_desc", "旧", "Time_id", Today.AddMonths(-13).ToString("yyyyMMdd"), "price", 1.0);
+			Db.Insert("CaiLanZi", "Product_desc", "上月", "Time_id", Today.AddMonths(-1).ToString("yyyyMMdd"), "price", 1.0);
+			Db.Insert("GongQiu", "i_title", "旧", "i_publish_time", Today.AddMonths(-3));
+			Db.Insert("GongQiu", "i_title", "上月", "i_publish_time", Today.AddMonths(-1));
+		}
+
+		static void Local(string question, DateTime loadDate)
+		{
+			Db.Insert("KejiXX", "ID", "LocalMessage", "Info_ID", "L" + question, "Voice_Service_Number", "8001", "Info_Group", "种植业", "Info_Sort", "粮食作物",
+				"Info_Division", "水稻", "Info_Section", "栽培技术", "Info_Unit", "育秧", "Operation_Phase", "播种期", "Info_Adaptation", "北京,",
+				"Load_Date", loadDate, "Question", question, "Answer", "答" + question, "IsUpLoad", "0");
+		}
+
+		static string Stored()
+		{
+			var rows = new List<string>();
+			foreach (string table in new[] { "KejiXX", "GongQiu", "CaiLanZi" })
+			{
+				string column = table == "KejiXX" ? "Question" : table == "GongQiu" ? "i_title" : "Product_desc || Time_id";
+				foreach (System.Data.DataRow r in SQLHelper.ExecuteDataTable(Db.Connection, System.Data.CommandType.Text, "SELECT " + column + " FROM [" + table + "] ORDER BY 1").Rows)
+					rows.Add(r[0].ToString());
+			}
+			return string.Join(",", rows);
+		}
+
+		[Fact]
+		public void WorkDownloadsPurgesAndUploadsOnceADay()
+		{
+			PortalFiles(1, 2, 3);
+			ClearTables();
+			Local("问L1", Today.AddDays(-3));
+			Local("问L2", Today.AddDays(-2));
+			Local("问L3", Today.AddDays(-1));
+			Portal.Configure(Today.AddDays(-3), "downpass", "InsertThreeInOne", "A", "B");
+			Portal.Soap("WorkService.asmx", "Work");
+
+			string d1 = Today.AddDays(-1).ToString("yyyyMMdd"), d2 = Today.AddDays(-2).ToString("yyyyMMdd"), d3 = Today.AddDays(-3).ToString("yyyyMMdd");
+			Assert.Equal(1, Db.Count("KejiXX", "Info_ID = 'a-1' AND Question = '问a1' AND Info_Source = '其它站'"));
+			Assert.Equal(1, Db.Count("KejiXX", "Info_ID = 'b-1'"));
+			Assert.Equal(0, Db.Count("KejiXX", "Info_ID = 'a-own'"));
+			Assert.Equal(1, Db.Count("KejiXX", "Info_ID = 'b-old'"));
+			Assert.Equal(string.Join(",", new[] { "上月", "标题" + d1, "标题" + d2, "标题" + d3 }.OrderBy(s => s, StringComparer.Ordinal)),
+				string.Join(",", Stored().Split(',').Where(s => s.StartsWith("标题") || s == "上月" || s == "旧").OrderBy(s => s, StringComparer.Ordinal)));
+			Assert.Equal(0, Db.Count("CaiLanZi", "Product_desc = '旧'"));
+			Assert.Equal(1, Db.Count("CaiLanZi", "Product_desc = '上月'"));
+			Assert.Equal(3, Db.Count("CaiLanZi", "Product_desc = '白菜' AND Time_id IN ('" + d1 + "','" + d2 + "','" + d3 + "')"));
+			Assert.Equal(Today, DateTime.Parse(Settings.Value("//DownloadRules/LastDownTime")));
+
+			var uploads = Portal.Uploads();
+			Assert.Equal(new[] { "问L1", "问L2" }, uploads.Select(u => u["wenti"]));
+			Assert.Equal("1|101|10101|1010101|1010101001|101010100101|答问L1|北京,|8001", string.Join("|", new[] { "kind1", "kind2", "kind3", "kind4", "kind5", "kind6", "daan", "fanwei", "yuyin" }.Select(k => uploads[0][k])));
+			Assert.Equal(2, Db.Count("KejiXX", "ID = 'LocalMessage' AND IsUpLoad = '1'"));
+			Assert.Equal(1, Db.Count("KejiXX", "Question = '问L3' AND IsUpLoad = '0'"));
+
+			string stored = Stored();
+			Portal.Soap("WorkService.asmx", "Work");
+			Assert.Equal(stored, Stored());
+			Assert.Equal(2, Portal.Uploads().Count);
+
+			ClearTables();
+			Portal.Configure(Today.AddDays(-3), "wrong", "InsertThreeInOne", "A", "B");
+			Portal.Soap("WorkService.asmx", "Work");
+			Assert.Equal(0, Db.Count("KejiXX", "Info_ID <> 'b-old'"));
+			Assert.Equal(0, Db.Count("GongQiu", "i_title LIKE '标题%'"));
+			Assert.Equal(0, Db.Count("CaiLanZi", "Product_desc = '白菜'"));
+		}
+
+		[Fact]
+		public void DownloadServiceFetchesTheDayFilesAndInGcmsModeNoArticles()
+		{
+			PortalFiles(1);
+			ClearTables();
+			Portal.Configure(Today.AddDays(-1), "downpass", "InsertThreeInOne", "A");
+			Portal.Soap("DownloadService/DownloadWebService.asmx", "Download");
+			Assert.Equal(1, Db.Count("KejiXX", "Info_ID = 'a-1'"));
+			Assert.Equal(1, Db.Count("GongQiu", "i_title LIKE '标题%'"));
+			Assert.Equal(1, Db.Count("CaiLanZi", "Product_desc = '白菜'"));
+			Assert.Equal(0, Db.Count("CaiLanZi", "Product_desc = '旧'"));
+			Assert.Equal(Today, DateTime.Parse(Settings.Value("//DownloadRules/LastDownTime")));
+
+			ClearTables();
+			Portal.Configure(Today.AddDays(-1), "downpass", "InsertGCMS", "A");
+			Portal.Soap("DownloadService/DownloadWebService.asmx", "Download");
+			Assert.Equal(0, Db.Count("KejiXX", "Info_ID = 'a-1'"));
+			Assert.Equal(1, Db.Count("CaiLanZi", "Product_desc = '旧'"));
+			Assert.Equal(1, Db.Count("GongQiu", "i_title LIKE '标题%'"));
+			Assert.Equal(1, Db.Count("CaiLanZi", "Product_desc = '白菜'"));
+		}
+
+		[Fact]
+		public void TheQandAPagesUploadLocalEntries()
+		{
+			Portal.Clear();
+			Portal.Configure(Today, "downpass", "InsertThreeInOne");
+			Db.Run("DELETE FROM [KejiXX]");
+			var b = new Browser();
+			b.Get("UpTechnological.aspx");
+			foreach (var level in new[] { "ddlKind1:1", "ddlKind2:101", "ddlKind3:10101", "ddlKind4:1010101", "ddlKind5:1010101001" })
+			{
+				b.Fields[level.Split(':')[0]] = level.Split(':')[1];
+				b.PostBack(level.Split(':')[0], "");
+			}
+			b.Click("btnAddPri", Set("ddlProvince", "北京"));
+			Assert.Contains("科技信息已上传！", b.Click("Button1", Set("ddlKind6", "101010100102", "txtQuestion", "苗期管理？", "txtAnswer", "勤浇水。", "txtNumber", "8009", "ckIsUpload", "on")));
+			var up = Portal.Uploads().Single();
+			Assert.Equal("1|101|10101|1010101|1010101001|101010100102|苗期管理？|勤浇水。|北京,|8009", string.Join("|", new[] { "kind1", "kind2", "kind3", "kind4", "kind5", "kind6", "wenti", "daan", "selfanwei", "yuyin" }.Select(k => up[k])));
+			Assert.Equal(1, Db.Count("KejiXX", "Question = '苗期管理？' AND IsUpLoad = '1'"));
+
+			Local("本站的问题", Today.AddDays(-1));
+			Db.Insert("KejiXX", "ID", "2009", "Info_ID", "other", "Question", "外站的问题", "IsUpLoad", "0");
+			b.Get("TechnologicalList.aspx");
+			b.Fields[b.RowCheckBox("<td>L本站的问题</td>")] = "on";
+			b.Fields[b.RowCheckBox("<td>other</td>")] = "on";
+			Assert.Contains("上传成功：本站的问题  非本站信息：外站的问题", b.Click("btnUp"));
+			Assert.Equal(new[] { "苗期管理？", "本站的问题" }, Portal.Uploads().Select(u => u["wenti"]));
+		}
+	}
+}
