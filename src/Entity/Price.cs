@@ -91,7 +91,7 @@ namespace Down.Entity
                     StringBuilder strSql = new StringBuilder("INSERT INTO [Price_List] (");
                     StringBuilder strValue = new StringBuilder(" VALUES (");
                     List<SqlParameter> parameters = new List<SqlParameter>();
-                    string strProductName = string.Empty;
+                    string strProductName = info["product_desc"].ToString();
                     foreach (DictionaryEntry info1 in info)
                     {
 

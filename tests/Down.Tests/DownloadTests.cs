@@ -154,5 +154,49 @@ namespace Down.Tests
 			Assert.Contains("上传成功：本站的问题  非本站信息：外站的问题", b.Click("btnUp"));
 			Assert.Equal(new[] { "苗期管理？", "本站的问题" }, Portal.Uploads().Select(u => u["wenti"]));
 		}
+
+		[Fact]
+		public void DownloadServiceStoresLocalPricesInThePriceTables()
+		{
+			Portal.Clear();
+			string day = Today.AddDays(-1).ToString("yyyyMMdd");
+			Portal.File("price_xml_" + day + ".xml",
+				Set("time_id", day, "product_id", "1001", "product_desc", "白菜", "area_id", "650101", "area_desc", "乌鲁木齐北园春", "price", "1.5"),
+				Set("time_id", day, "product_id", "3001", "product_desc", "猪肉", "area_id", "650102", "area_desc", "乌鲁木齐九鼎", "price", "20"),
+				Set("time_id", day, "product_id", "1002", "product_desc", "萝卜", "area_id", "110101", "area_desc", "北京新发地", "price", "2"));
+			foreach (string table in new[] { "Price_List", "CaiLanZi", "Price_Market" })
+				Db.Run("DELETE FROM [" + table + "]");
+			Db.Run("DELETE FROM [Price_Class] WHERE ParentID <> '0'");
+			Portal.Configure(Today.AddDays(-1), "downpass", "GetLocalPrice");
+			Portal.Soap("DownloadService/DownloadWebService.asmx", "Download");
+
+			var classes = SQLHelper.ExecuteDataTable(Db.Connection, System.Data.CommandType.Text, "SELECT ID, NAME, ParentID, DefaultUnit FROM [Price_Class]").Select();
+			var markets = SQLHelper.ExecuteDataTable(Db.Connection, System.Data.CommandType.Text, "SELECT ID, NAME FROM [Price_Market]").Select();
+			var prices = SQLHelper.ExecuteDataTable(Db.Connection, System.Data.CommandType.Text, "SELECT ClassID, Price2, MarketID, PostDate FROM [Price_List] ORDER BY Price2").Select();
+			Func<object, string> className = id => classes.Single(c => c["ID"].ToString() == id.ToString())["NAME"].ToString();
+			Assert.Equal("白菜|公斤|蔬菜,猪肉|斤|畜产品", string.Join(",", classes.Where(c => c["ParentID"].ToString() != "0").OrderBy(c => (int)c["ID"])
+				.Select(c => c["NAME"] + "|" + c["DefaultUnit"] + "|" + className(c["ParentID"]))));
+			Assert.Equal("白菜|1.5|乌鲁木齐北园春,猪肉|20|乌鲁木齐九鼎", string.Join(",", prices.Select(p => className(p["ClassID"]) + "|" + p["Price2"] + "|"
+				+ markets.Single(m => m["ID"].ToString() == p["MarketID"].ToString())["NAME"])));
+			Assert.Equal(Today.AddDays(-1), prices[0]["PostDate"]);
+			Assert.Equal(0, Db.Count("CaiLanZi", "1 = 1"));
+		}
+
+		[Fact]
+		public void WebForm1ImportsThePortalFileAtItsFixedPath()
+		{
+			Db.Run("DELETE FROM [KejiXX]");
+			string folder = System.IO.Path.Combine(Paths.Site, "C:");
+			Portal.File(System.IO.Path.Combine(folder, "Inetpub/wwwroot/projects/ThreeInOne/ThreeInOne/Down/xml/portal_2009_03_03.xml"), Article("w-1", "问w1"), Article("w-2", "问w2"));
+			try
+			{
+				new Browser().Get("WebForm1.aspx");
+				Assert.Equal(2, Db.Count("KejiXX", "Info_ID IN ('w-1', 'w-2') AND Info_Group = '种植业'"));
+			}
+			finally
+			{
+				System.IO.Directory.Delete(folder, true);
+			}
+		}
 	}
 }
