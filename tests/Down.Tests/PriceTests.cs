@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 using System.Web;
 using Xunit;
@@ -12,14 +11,12 @@ namespace Down.Tests
 	{
 		static void Price(string productID, string product, string areaID, string area, double price, string day)
 		{
-			Db.Run("INSERT INTO [CaiLanZi] (product_id,Product_desc,area_id,Area_desc,price,Time_id) VALUES (@p,@pd,@a,@ad,@price,@t)",
-				new SqlParameter("@p", productID), new SqlParameter("@pd", product), new SqlParameter("@a", areaID), new SqlParameter("@ad", area),
-				new SqlParameter("@price", price), new SqlParameter("@t", day));
+			Db.Insert("CaiLanZi", "product_id", productID, "Product_desc", product, "area_id", areaID, "Area_desc", area, "price", price, "Time_id", day);
 		}
 
 		static int Count(string where)
 		{
-			return Convert.ToInt32(Db.Scalar("SELECT count(*) FROM [CaiLanZi] WHERE " + where));
+			return Db.Count("CaiLanZi", where);
 		}
 
 		[Fact]
@@ -140,25 +137,28 @@ namespace Down.Tests
 		{
 			Db.Run("DELETE FROM [GongQiu]");
 			for (int i = 1; i <= 5; i++)
-				Db.Run("INSERT INTO [GongQiu] (Kind_name,i_title,i_contactor,i_phone,i_publish_time) VALUES ('供应',@t,'张三','123',@d)",
-					new SqlParameter("@t", "标题" + i), new SqlParameter("@d", new DateTime(2026, 11, i, 8, 30, 15)));
-			Db.Run("INSERT INTO [GongQiu] (Kind_name,i_title,i_contactor,i_phone,i_publish_time) VALUES ('供应','标题3','张三','123',@d)",
-				new SqlParameter("@d", new DateTime(2026, 11, 3, 8, 30, 16)));
+				Notice("标题" + i, new DateTime(2026, 11, i, 8, 30, 15));
+			Notice("标题3", new DateTime(2026, 11, 3, 8, 30, 16));
 			var b = new Browser();
 			b.Get("SupplyAndDemandList.aspx");
 			Assert.True(b.Html.IndexOf("标题5") < b.Html.IndexOf("标题1"));
 
 			b.PostBack(b.RowLink("2026/11/3 8:30:15", "删除"), "");
-			Assert.Equal(1, Convert.ToInt32(Db.Scalar("SELECT count(*) FROM [GongQiu] WHERE i_title = '标题3'")));
+			Assert.Equal(1, Db.Count("GongQiu", "i_title = '标题3'"));
 			Assert.Contains("2026/11/3 8:30:16", b.Html);
 
 			b.Fields[b.RowCheckBox("标题5")] = "on";
 			b.Click("btnDelete");
-			Assert.Equal(0, Convert.ToInt32(Db.Scalar("SELECT count(*) FROM [GongQiu] WHERE i_title = '标题5'")));
+			Assert.Equal(0, Db.Count("GongQiu", "i_title = '标题5'"));
 
 			Assert.Contains("请选择结束日期。", b.Click("btnDeleteAll", Set("txtStartDate", "2026-11-01", "txtEndDate", "")));
 			b.Click("btnDeleteAll", Set("txtStartDate", "2026-11-01 12:00", "txtEndDate", "2026-11-03 23:59"));
 			Assert.Equal("标题1,标题4", string.Join(",", Titles()));
+		}
+
+		static void Notice(string title, DateTime published)
+		{
+			Db.Insert("GongQiu", "Kind_name", "供应", "i_title", title, "i_contactor", "张三", "i_phone", "123", "i_publish_time", published);
 		}
 
 		static List<string> Titles()

@@ -1,17 +1,16 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 using Xunit;
 
 namespace Down.Tests
 {
 	public class TechnologicalInfoTests
 	{
-		static void Store(string infoID, string question, string idPrefix = "1")
+		static void Store(string infoID, string question)
 		{
-			Db.Run("INSERT INTO [KejiXX] (ID,Info_ID,Info_Group,Info_Sort,Info_Division,Info_Section,Info_Unit,Operation_Phase,Info_Adaptation,Load_Date,Question,Answer) VALUES (@id,@info,'种植业','粮食作物','水稻','栽培技术','育秧','播种期','北京,河北,',@date,@q,@a)",
-				new SqlParameter("@id", idPrefix), new SqlParameter("@info", infoID), new SqlParameter("@date", new DateTime(2026, 3, 5, 9, 30, 0)),
-				new SqlParameter("@q", question), new SqlParameter("@a", new string('答', 5000)));
+			Db.Insert("KejiXX", "ID", "1", "Info_ID", infoID, "Info_Group", "种植业", "Info_Sort", "粮食作物", "Info_Division", "水稻", "Info_Section", "栽培技术",
+				"Info_Unit", "育秧", "Operation_Phase", "播种期", "Info_Adaptation", "北京,河北,", "Load_Date", new DateTime(2026, 3, 5, 9, 30, 0),
+				"Question", question, "Answer", new string('答', 5000));
 		}
 
 		[Fact]
