@@ -15,7 +15,6 @@
 <a href="TechnologicalList.aspx" target="main">科技信息管理</a><br />
 <a href="Tree.aspx" target="main">科技信息查询</a><br />
 <a href="UpTechnological.aspx" target="main">发布科技信息</a><br />
-<a href="WebForm1.aspx" target="main">导入科技信息文件</a><br />
 </form>
 </body>
 </html>

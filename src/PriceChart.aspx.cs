@@ -33,9 +33,9 @@ namespace Down
 					string product = (Request["Product"] == null) ? string.Empty : Request["Product"].ToString();
 					string market = (Request["Market"] == null) ? string.Empty : Request["Market"].ToString();
 					System.DateTime st = (Request["StartDate"] == null || Request["StartDate"].ToString() == string.Empty) ? 
-						DateTime.Now.AddMonths(-1) : DateTime.Parse(Request["StartDate"].ToString());
+						DateTime.Now.AddMonths(-1) : DateTime.Parse(Request["StartDate"].ToString().Insert(6,"-").Insert(4, "-"));
 					System.DateTime et = (Request["EndDate"] == null || Request["EndDate"].ToString() == string.Empty) ? 
-						DateTime.Now : DateTime.Parse(Request["EndDate"].ToString());
+						DateTime.Now : DateTime.Parse(Request["EndDate"].ToString().Insert(6,"-").Insert(4, "-"));
 
 					if(product == string.Empty || market == string.Empty)
 					{

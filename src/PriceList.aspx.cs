@@ -207,7 +207,7 @@ namespace Down
 				u.Add("product_id", ddlProduct.SelectedItem.Value);
 				u.Add("price", txtPrice.Text);
 				u.Add("area_id", ddlMarket.SelectedItem.Value);
-				u.Add("Product_desc", ddlProduct.SelectedItem.Text);
+				u.Add("product_desc", ddlProduct.SelectedItem.Text);
 				u.Add("Area_desc", ddlMarket.SelectedItem.Text);
 				u.Add("Time_id", DateTime.Parse(txtDate.Text).ToString("yyyyMMdd"));
 

@@ -78,8 +78,8 @@ namespace Down
 				string arealist = dr[10] == System.DBNull.Value ? string.Empty : dr.GetString(10);
 				txtNumber.Text = dr[2] == System.DBNull.Value ? string.Empty : dr.GetString(2);
 				// Stored regions may be separated by commas or semicolons. Each piece becomes one
-				// list item.
-				foreach(string str in arealist.Split(",;".ToCharArray()))
+				// list item; empty pieces, such as the one after the closing comma, are dropped.
+				foreach(string str in arealist.Split(",;".ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
 				{
 					ListItem li = new ListItem();
 					li.Text = str;

@@ -183,6 +183,22 @@ namespace Down.Tests
 		}
 
 		[Fact]
+		public void PriceListAddsALocalPriceUnderItsProductClassAndMarket()
+		{
+			foreach (string table in new[] { "Price_List", "CaiLanZi", "Price_Market" })
+				Db.Run("DELETE FROM [" + table + "]");
+			Db.Run("DELETE FROM [Price_Class] WHERE ParentID <> '0'");
+			Db.Run("INSERT INTO [Price_Class] (SiteID, NAME, ParentID, DefaultUnit) SELECT '2', '白菜', ID, '公斤' FROM [Price_Class] WHERE NAME = '蔬菜'");
+			Db.Insert("CaiLanZi", "product_id", "1001", "Product_desc", "白菜", "area_id", "650101", "Area_desc", "乌鲁木齐北园春", "price", 1, "Time_id", "20261201");
+			Portal.Configure(Today.AddDays(-1), "downpass", "GetLocalPrice");
+			var b = new Browser();
+			b.Get("PriceList.aspx");
+			Assert.Contains("添加价格信息成功！", b.Click("btnAdd", Set("ddlProduct", "1001", "ddlMarket", "650101", "txtPrice", "12.5", "txtDate", "2026-12-30")));
+			Assert.Equal(1, Db.Count("Price_List", "Price2 = 12.5 AND PostDate = '2026-12-30' AND ClassID = (SELECT ID FROM [Price_Class] WHERE NAME = '白菜')"
+				+ " AND MarketID = (SELECT ID FROM [Price_Market] WHERE NAME = '乌鲁木齐北园春')"));
+		}
+
+		[Fact]
 		public void WebForm1ImportsThePortalFileAtItsFixedPath()
 		{
 			Db.Run("DELETE FROM [KejiXX]");

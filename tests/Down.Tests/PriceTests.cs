@@ -121,7 +121,10 @@ namespace Down.Tests
 			Price("7", "茄子", "2", "新疆北园春", 4, "20261103");
 			Price("7", "茄子", "1", "北京新发地", 3.5, "20261120");
 			var b = new Browser();
-			var page = b.Get("PriceChart.aspx?Type=price&Product=" + Uri.EscapeDataString("茄子") + "&Market=" + Uri.EscapeDataString("北京新发地") + "&StartDate=2026-10-31&EndDate=2026-11-10");
+			b.Get("PriceInfo.aspx?Main=Product");
+			b.Click("btnSearch", Set("ddlMain", "茄子", "lbOther", "北京新发地", "txtStartDate", "20261031", "txtEndDate", "20261110"));
+			b.PostBack(b.RowLink("<td>20261101</td>", "价格走势"), "");
+			var page = b.Get(Regex.Match(b.Html, "window.open \\('(PriceChart.aspx[^']*)'").Groups[1].Value);
 			Assert.Contains("北京新发地的茄子在2026/10/31到2026/11/10之间的价格走势", page);
 			Assert.Contains("<tr><td>20261101</td><td>1.5</td></tr><tr><td>20261103</td><td>2.5</td></tr></table>", page);
 

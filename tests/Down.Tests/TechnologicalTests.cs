@@ -187,7 +187,7 @@ namespace Down.Tests
 			Assert.Contains("当前显示：本站记录。", b.Html);
 			Assert.Contains(Row(id), b.Html);
 			Assert.DoesNotContain(Row("L1"), b.Html);
-			Assert.Equal(1, Db.Count("KejiXX", "Question = '水稻几时播种？' AND Info_ID = '" + id + "'"));
+			Assert.Equal(1, Db.Count("KejiXX", "Question = '水稻几时播种？' AND Info_Adaptation = '北京,河北,' AND Info_ID = '" + id + "'"));
 		}
 	}
 }
