@@ -155,6 +155,14 @@ namespace Down.Tests
 			Assert.Equal(new[] { "苗期管理？", "本站的问题" }, Portal.Uploads().Select(u => u["wenti"]));
 		}
 
+		// Empties the price tables, keeping Price_Class's top classes.
+		static void ClearPriceTables()
+		{
+			foreach (string table in new[] { "Price_List", "CaiLanZi", "Price_Market" })
+				Db.Run("DELETE FROM [" + table + "]");
+			Db.Run("DELETE FROM [Price_Class] WHERE ParentID <> '0'");
+		}
+
 		[Fact]
 		public void DownloadServiceStoresLocalPricesInThePriceTables()
 		{
@@ -164,9 +172,7 @@ namespace Down.Tests
 				Set("time_id", day, "product_id", "1001", "product_desc", "白菜", "area_id", "650101", "area_desc", "乌鲁木齐北园春", "price", "1.5"),
 				Set("time_id", day, "product_id", "3001", "product_desc", "猪肉", "area_id", "650102", "area_desc", "乌鲁木齐九鼎", "price", "20"),
 				Set("time_id", day, "product_id", "1002", "product_desc", "萝卜", "area_id", "110101", "area_desc", "北京新发地", "price", "2"));
-			foreach (string table in new[] { "Price_List", "CaiLanZi", "Price_Market" })
-				Db.Run("DELETE FROM [" + table + "]");
-			Db.Run("DELETE FROM [Price_Class] WHERE ParentID <> '0'");
+			ClearPriceTables();
 			Portal.Configure(Today.AddDays(-1), "downpass", "GetLocalPrice");
 			Portal.Soap("DownloadService/DownloadWebService.asmx", "Download");
 
@@ -185,11 +191,9 @@ namespace Down.Tests
 		[Fact]
 		public void PriceListAddsALocalPriceUnderItsProductClassAndMarket()
 		{
-			foreach (string table in new[] { "Price_List", "CaiLanZi", "Price_Market" })
-				Db.Run("DELETE FROM [" + table + "]");
-			Db.Run("DELETE FROM [Price_Class] WHERE ParentID <> '0'");
+			ClearPriceTables();
 			Db.Run("INSERT INTO [Price_Class] (SiteID, NAME, ParentID, DefaultUnit) SELECT '2', '白菜', ID, '公斤' FROM [Price_Class] WHERE NAME = '蔬菜'");
-			Db.Insert("CaiLanZi", "product_id", "1001", "Product_desc", "白菜", "area_id", "650101", "Area_desc", "乌鲁木齐北园春", "price", 1, "Time_id", "20261201");
+			PriceTests.Price("1001", "白菜", "650101", "乌鲁木齐北园春", 1, "20261201");
 			Portal.Configure(Today.AddDays(-1), "downpass", "GetLocalPrice");
 			var b = new Browser();
 			b.Get("PriceList.aspx");

@@ -9,7 +9,7 @@ namespace Down.Tests
 {
 	public class PriceTests
 	{
-		static void Price(string productID, string product, string areaID, string area, double price, string day)
+		internal static void Price(string productID, string product, string areaID, string area, double price, string day)
 		{
 			Db.Insert("CaiLanZi", "product_id", productID, "Product_desc", product, "area_id", areaID, "Area_desc", area, "price", price, "Time_id", day);
 		}
