@@ -47,11 +47,11 @@ namespace Down.Entity
 		public override void SaveNewsToDatabase(Hashtable info)
 		{
             DownloadRlues dr = DownloadRlues.Instance;
-            string excelfilepath = HttpContext.Current.Request.FilePath.Replace("DownloadWebService.asmx", "ProductInfo.xls");
+            string excelfilepath = "~/DownloadService/ProductInfo.xls";
             try
             {
                 if (dr.ConsultExcelFileName != null && dr.ConsultExcelFileName != "")
-                    excelfilepath = HttpContext.Current.Request.FilePath.Replace("DownloadWebService.asmx", dr.ConsultExcelFileName);
+                    excelfilepath = "~/DownloadService/" + dr.ConsultExcelFileName;
             }
             catch
             {

@@ -192,7 +192,6 @@ namespace Down.Tests
 		public void PriceListAddsALocalPriceUnderItsProductClassAndMarket()
 		{
 			ClearPriceTables();
-			Db.Run("INSERT INTO [Price_Class] (SiteID, NAME, ParentID, DefaultUnit) SELECT '2', '白菜', ID, '公斤' FROM [Price_Class] WHERE NAME = '蔬菜'");
 			PriceTests.Price("1001", "白菜", "650101", "乌鲁木齐北园春", 1, "20261201");
 			Portal.Configure(Today.AddDays(-1), "downpass", "GetLocalPrice");
 			var b = new Browser();
@@ -200,6 +199,7 @@ namespace Down.Tests
 			Assert.Contains("添加价格信息成功！", b.Click("btnAdd", Set("ddlProduct", "1001", "ddlMarket", "650101", "txtPrice", "12.5", "txtDate", "2026-12-30")));
 			Assert.Equal(1, Db.Count("Price_List", "Price2 = 12.5 AND PostDate = '2026-12-30' AND ClassID = (SELECT ID FROM [Price_Class] WHERE NAME = '白菜')"
 				+ " AND MarketID = (SELECT ID FROM [Price_Market] WHERE NAME = '乌鲁木齐北园春')"));
+			Assert.Equal(1, Db.Count("Price_Class", "NAME = '白菜' AND DefaultUnit = '公斤' AND ParentID = (SELECT CAST(ID AS varchar(10)) FROM [Price_Class] WHERE NAME = '蔬菜')"));
 		}
 
 		[Fact]

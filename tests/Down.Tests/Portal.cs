@@ -67,6 +67,8 @@ namespace Down.Tests
 			((XmlElement)doc.SelectSingleNode("//Technological")).SetAttribute("Title", token);
 			doc.Save(Path.Combine(Paths.Site, "Download.config"));
 			System.IO.File.SetLastWriteTime(Path.Combine(Paths.Site, "Web.config"), DateTime.Now);
+			// Under Mono a request that comes while the old application unloads can hang: let it unload first.
+			Thread.Sleep(3000);
 			var b = new Browser();
 			for (int i = 0; i < 60; i++, Thread.Sleep(500))
 				try
