@@ -40,6 +40,7 @@ namespace Down
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{	
+			GCMS.Classes.AppConfig.CheckSystemActionPremission("自定义功能","三电合一");
 			if(!IsPostBack)
 			{
 				DownloadRlues dr = DownloadRlues.Instance;	

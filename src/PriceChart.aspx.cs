@@ -43,7 +43,7 @@ namespace Down
 						return;
 					}
 
-					lblTitle.Text = string.Format("{0}的{1}在{2}到{3}之间的价格走势", market, product, st.ToShortDateString(), et.ToShortDateString());
+					lblTitle.Text = string.Format("{0}的{1}在{2}到{3}之间的价格走势", Server.HtmlEncode(market), Server.HtmlEncode(product), st.ToShortDateString(), et.ToShortDateString());
 
 					
 					//Draw graphs
@@ -66,7 +66,7 @@ namespace Down
 						nn = DateTime.Parse(DT.Insert(6,"-").Insert(4, "-"));
 
 
-					lblTitle.Text = string.Format("{0}在{1}各市场价格比较", product, nn.ToShortDateString());
+					lblTitle.Text = string.Format("{0}在{1}各市场价格比较", Server.HtmlEncode(product), nn.ToShortDateString());
 
 
 					//Draw graphs

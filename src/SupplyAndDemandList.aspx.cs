@@ -120,7 +120,7 @@ namespace Down
 			if(e.Item.ItemType==ListItemType.Item || e.Item.ItemType== ListItemType.AlternatingItem)
 			{
 				LinkButton lbtn = (LinkButton)e.Item.Cells[6].Controls[0];
-				lbtn.Attributes.Add("OnClick",string.Format("return confirm('确认删除“{0}”吗？');",e.Item.Cells[2].Text));
+				lbtn.Attributes.Add("OnClick",string.Format("return confirm('确认删除“{0}”吗？');",HttpUtility.JavaScriptStringEncode(e.Item.Cells[2].Text)));
 			}
 		}
 		#endregion

@@ -191,20 +191,22 @@ namespace Down
                 System.Web.UI.WebControls.CheckBox cbk = (System.Web.UI.WebControls.CheckBox)dgi.FindControl("del");
                 if (cbk.Checked)
                 {
-                    System.Data.IDataReader dr = SQLHelper.ExecuteReader(StringHelper.Datastring, System.Data.CommandType.Text, "SELECT * FROM [KejiXX] WHERE Info_ID = @Info_ID", new SqlParameter[] { new SqlParameter("@Info_ID", dgi.Cells[5].Text) });
-                    if (dr.Read())
-                        if (dr.GetString(0) != "LocalMessage")
-                        {
-                            System.Web.UI.WebControls.HyperLink hp = (System.Web.UI.WebControls.HyperLink)dgi.Cells[2].Controls[0];
-                            errstr += hp.Text + ",";
-                        }
-                        else
-                        {
-                            UpMessage(dr);
-                            System.Web.UI.WebControls.HyperLink hp = (System.Web.UI.WebControls.HyperLink)dgi.Cells[2].Controls[0];
-                            succstr += hp.Text + ",";
-                        }
-                    dr.Close();
+                    using (System.Data.IDataReader dr = SQLHelper.ExecuteReader(StringHelper.Datastring, System.Data.CommandType.Text, "SELECT * FROM [KejiXX] WHERE Info_ID = @Info_ID", new SqlParameter[] { new SqlParameter("@Info_ID", dgi.Cells[5].Text) }))
+                    {
+                        if (dr.Read())
+                            if (dr.GetString(0) != "LocalMessage")
+                            {
+                                System.Web.UI.WebControls.HyperLink hp = (System.Web.UI.WebControls.HyperLink)dgi.Cells[2].Controls[0];
+                                errstr += hp.Text + ",";
+                            }
+                            else
+                            {
+                                UpMessage(dr);
+                                System.Web.UI.WebControls.HyperLink hp = (System.Web.UI.WebControls.HyperLink)dgi.Cells[2].Controls[0];
+                                succstr += hp.Text + ",";
+                            }
+                        dr.Close();
+                    }
                 }
             }
             errstr = errstr.TrimEnd(",".ToCharArray());

@@ -240,14 +240,20 @@ namespace Down
 					break;
 			}
 			string Tempstr = string.Empty;
+			string Checkedstr = string.Empty;
 			foreach(Microsoft.Web.UI.WebControls.TreeNode childnode in node.Nodes)
 			{
 				if(childnode.Checked)
-					Tempstr+=string.Format(" AND {0} = '{1}'",keystr, childnode.Text.Replace("'", "''"));
+				{
+					if(Checkedstr!=string.Empty) Checkedstr+=" OR ";
+					Checkedstr+=string.Format("{0} = '{1}'",keystr, childnode.Text.Replace("'", "''"));
+				}
 				if(deep<4)
 					Tempstr+=PopTreeSelected(childnode,deep+1);
 
 			}
+			if(Checkedstr!=string.Empty)
+				Tempstr = " AND (" + Checkedstr + ")" + Tempstr;
 			return Tempstr;
 		}
 

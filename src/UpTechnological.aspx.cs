@@ -255,9 +255,10 @@ namespace Down
 
 		/// <summary>
 		/// Saves the entry: an update when an id was passed, otherwise an insert. When the box is
-		/// checked, the entry is also uploaded. An edit returns to the list at the same page and
-		/// query. A new entry keeps the user on this page, clears the form and shows the result
-		/// message. The region list is not cleared.
+		/// checked, the entry is also uploaded. A saved edit returns to the list at the same page
+		/// and query; a failed one stays on this page and shows the message. A new entry keeps the
+		/// user on this page, clears the form and shows the result message. The region list is not
+		/// cleared.
 		/// </summary>
 		private void Button1_Click(object sender, System.EventArgs e)
 		{
@@ -273,8 +274,10 @@ namespace Down
 				if(ckIsUpload.Checked)
 					msg += UpMessage();
 
-				if(id != string.Empty)
+				if(id != string.Empty && msg.StartsWith("编辑科技信息成功"))
 					Response.Redirect("TechnologicalList.aspx?pageindex="+pageindex+"&sqlstr="+sqlstr);
+				else if(id != string.Empty)
+					Response.Write("<script>alert(\""+msg+"\");</script>");
 				else
 				{
 					SetDefault();
@@ -294,9 +297,9 @@ namespace Down
 				l = rlue.UserName.Length;
 
 			// Builds Info_ID from the sixth-level ID, the first six characters of the user name,
-			// and the time as yyyyMMddmmss (minutes and seconds, no hour). For user "zhang" at
-			// 14:05:09 on 2 March 2010, the tail is "zhang" + "201003020509".
-			string sqlkind = ddlKind6.SelectedValue + rlue.UserName.Substring(0,l) + DateTime.Now.ToString("yyyyMMddmmss");
+			// and the time as yyyyMMddHHmmss. For user "zhang" at 14:05:09 on 2 March 2010, the
+			// tail is "zhang" + "20100302140509".
+			string sqlkind = ddlKind6.SelectedValue + rlue.UserName.Substring(0,l) + DateTime.Now.ToString("yyyyMMddHHmmss");
 			string sql = "";
 
 			// The two statements differ only in the IsUpLoad flag, '1' or '0', which follows the

@@ -133,6 +133,8 @@ namespace Down.Tests
 			Assert.Contains("<tr><td>北京新发地</td><td>2.5</td></tr><tr><td>新疆北园春</td><td>4</td></tr></table>", page);
 
 			Assert.Contains("参数错误，无法显示图表。", b.Get("PriceChart.aspx"));
+			Assert.Contains("京&amp;津的葱&amp;蒜在", b.Get("PriceChart.aspx?Type=price&Product=" + Uri.EscapeDataString("葱&蒜") + "&Market=" + Uri.EscapeDataString("京&津")));
+			Assert.Contains("葱&amp;蒜在2026/11/3各市场价格比较", b.Get("PriceChart.aspx?Type=product&Product=" + Uri.EscapeDataString("葱&蒜") + "&NowDate=20261103"));
 		}
 
 		[Fact]
@@ -142,8 +144,10 @@ namespace Down.Tests
 			for (int i = 1; i <= 5; i++)
 				Notice("标题" + i, new DateTime(2026, 11, i, 8, 30, 15));
 			Notice("标题3", new DateTime(2026, 11, 3, 8, 30, 16));
+			Notice("Fuji's", new DateTime(2026, 10, 1));
 			var b = new Browser();
 			b.Get("SupplyAndDemandList.aspx");
+			Assert.Contains("确认删除“Fuji\\u0027s”吗", b.Html);
 			Assert.True(b.Html.IndexOf("标题5") < b.Html.IndexOf("标题1"));
 
 			b.PostBack(b.RowLink("2026/11/3 8:30:15", "删除"), "");
@@ -156,7 +160,7 @@ namespace Down.Tests
 
 			Assert.Contains("请选择结束日期。", b.Click("btnDeleteAll", Set("txtStartDate", "2026-11-01", "txtEndDate", "")));
 			b.Click("btnDeleteAll", Set("txtStartDate", "2026-11-01 12:00", "txtEndDate", "2026-11-03 23:59"));
-			Assert.Equal("标题1,标题4", string.Join(",", Titles()));
+			Assert.Equal("Fuji's,标题1,标题4", string.Join(",", Titles()));
 		}
 
 		static void Notice(string title, DateTime published)

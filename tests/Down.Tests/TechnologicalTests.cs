@@ -80,6 +80,8 @@ namespace Down.Tests
 			Keji("1", "B", "问B", new DateTime(2026, 11, 2), "", regions: "北京,");
 			Keji("1", "C", "问C", new DateTime(2026, 11, 3), "8002", "养殖业", "疫病防治", "广东,");
 			Keji("1", "D", "问D", new DateTime(2026, 11, 20), "8003", regions: "广东,");
+			Keji("1", "E", "问E", new DateTime(2026, 11, 4), "8004");
+			Db.Run("UPDATE [KejiXX] SET Info_Sort = '蔬菜类' WHERE Info_ID = 'E'");
 			var b = new Browser();
 			b.Get("Tree.aspx");
 			Assert.Contains(">栽培技术</a>", b.Html);
@@ -107,6 +109,11 @@ namespace Down.Tests
 			Assert.DoesNotContain(Row("A"), b.Html);
 			b.Click("btnClean");
 			Assert.DoesNotContain("<option", Regions(b));
+			b.Get("Tree.aspx");
+			b.Click("btnSearch", Set(TreeBox(b, "种植业类"), "on", TreeBox(b, "蔬菜类"), "on"));
+			Assert.Contains(Row("A"), b.Html);
+			Assert.Contains(Row("E"), b.Html);
+			Assert.DoesNotContain(Row("C"), b.Html);
 
 			b.Get("Tree.aspx?ISShowAllInfo=true");
 			b.Click("btnSearch", Set(TreeBox(b, "种植业"), "on"));
@@ -167,7 +174,7 @@ namespace Down.Tests
 			Assert.Equal("", b.Fields["txtQuestion"]);
 			var row = SQLHelper.ExecuteDataTable(Db.Connection, System.Data.CommandType.Text, "SELECT * FROM [KejiXX]").Rows[0];
 			Assert.Equal("LocalMessage", row["ID"]);
-			Assert.Matches("^101010100101downus" + before.ToString("yyyyMMdd") + "\\d{4}$", (string)row["Info_ID"]);
+			Assert.Matches("^101010100101downus" + before.ToString("yyyyMMdd") + "\\d{6}$", (string)row["Info_ID"]);
 			Assert.Equal("种植业|粮食作物|水稻|栽培技术|育秧|播种期", string.Join("|", row["Info_Group"], row["Info_Sort"], row["Info_Division"], row["Info_Section"], row["Info_Unit"], row["Operation_Phase"]));
 			Assert.Equal("北京,河北,", row["Info_Adaptation"]);
 			Assert.Equal("0", row["IsUpLoad"]);
