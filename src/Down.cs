@@ -352,6 +352,7 @@ namespace Down
 			prc.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
 			prc.Start();
 			prc.WaitForExit();
+			prc.Close();
 		}
 	}
 }

@@ -162,7 +162,7 @@ namespace Down
                             }
                         }
                     }
-                    catch { }
+                    catch { break; }
 
                     try
                     {
@@ -181,10 +181,10 @@ namespace Down
                         }
                     }
                     catch 
-                    { }
+                    { break; }
                 }
 
-                dr.LastDwonloadTime = DateTime.Now.Date;
+                dr.LastDwonloadTime = newDTLast.Date;
                 
                 
                 dr.SaveToFile();
@@ -267,9 +267,9 @@ namespace Down
                     }
                 }
 
+                up.LastUpLoadTime = DateTime.Now;
+                up.SaveToFile();
             }
-            up.LastUpLoadTime = DateTime.Now;
-            up.SaveToFile();
         }
     }
 }

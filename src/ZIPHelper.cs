@@ -24,8 +24,9 @@ namespace Down
 			{
 
 				string name = Path.GetFullPath(System.Web.HttpContext.Current.Server.MapPath("xml/" + theEntry.Name));
-				if (!name.StartsWith(baseDir, System.StringComparison.OrdinalIgnoreCase))
+				if (!name.StartsWith(baseDir, System.StringComparison.OrdinalIgnoreCase) || theEntry.IsDirectory)
 					continue;
+				Directory.CreateDirectory(Path.GetDirectoryName(name));
 				filename += name + ";";
 
 				FileStream streamWriter = File.Create(name);
@@ -47,7 +48,7 @@ namespace Down
 
 			}
 			s.Close();
-			filename.TrimEnd(";".ToCharArray());
+			filename = filename.TrimEnd(";".ToCharArray());
 			return filename;
 		}
 	}

@@ -156,6 +156,7 @@ namespace Down.DownloadService
 						}
 						catch
 						{
+							break;
 						}
 					}
 					//下载价格信息
@@ -176,11 +177,12 @@ namespace Down.DownloadService
 					}
 					catch
 					{ 
+						break;
 					}
 				}
-				// The timestamp is moved to today's date even if some downloads failed, so failed
-				// days are not retried on the next run.
-				downRules.LastDwonloadTime=DateTime.Now.Date;  ; 
+				// The timestamp is moved to the first day whose download failed, or to today when
+				// none failed, so a failed day is fetched again on the next run.
+				downRules.LastDwonloadTime=lastDate.Date;  ; 
 				downRules.SaveToFile();
 			}
 		}

@@ -92,10 +92,12 @@ namespace Down.Tests
 			Assert.Equal(2, Db.Count("KejiXX", "ID = 'LocalMessage' AND IsUpLoad = '1'"));
 			Assert.Equal(1, Db.Count("KejiXX", "Question = '问L3' AND IsUpLoad = '0'"));
 
-			string stored = Stored();
+			string stored = Stored(), uploaded = Settings.Value("//UpTechnologicalRules/LastUpLoadTime");
+			System.Threading.Thread.Sleep(1100);
 			Portal.Soap("WorkService.asmx", "Work");
 			Assert.Equal(stored, Stored());
 			Assert.Equal(2, Portal.Uploads().Count);
+			Assert.Equal(uploaded, Settings.Value("//UpTechnologicalRules/LastUpLoadTime"));
 
 			ClearTables();
 			Portal.Configure(Today.AddDays(-3), "wrong", "InsertThreeInOne", "A", "B");
@@ -103,6 +105,16 @@ namespace Down.Tests
 			Assert.Equal(0, Db.Count("KejiXX", "Info_ID <> 'b-old'"));
 			Assert.Equal(0, Db.Count("GongQiu", "i_title LIKE '标题%'"));
 			Assert.Equal(0, Db.Count("CaiLanZi", "Product_desc = '白菜'"));
+
+			PortalFiles(1);
+			Portal.Configure(Today.AddDays(-2), "downpass", "InsertThreeInOne");
+			Portal.Soap("WorkService.asmx", "Work");
+			Assert.Equal(Today.AddDays(-2), DateTime.Parse(Settings.Value("//DownloadRules/LastDownTime")));
+			PortalFiles(1, 2);
+			Portal.Soap("WorkService.asmx", "Work");
+			Assert.Equal(1, Db.Count("GongQiu", "i_title = '标题" + d2 + "'"));
+			Assert.Equal(1, Db.Count("GongQiu", "i_title = '标题" + d1 + "'"));
+			Assert.Equal(Today, DateTime.Parse(Settings.Value("//DownloadRules/LastDownTime")));
 		}
 
 		[Fact]
@@ -125,6 +137,10 @@ namespace Down.Tests
 			Assert.Equal(1, Db.Count("CaiLanZi", "Product_desc = '旧'"));
 			Assert.Equal(1, Db.Count("GongQiu", "i_title LIKE '标题%'"));
 			Assert.Equal(1, Db.Count("CaiLanZi", "Product_desc = '白菜'"));
+
+			Portal.Configure(Today.AddDays(-2), "downpass", "InsertThreeInOne");
+			Portal.Soap("DownloadService/DownloadWebService.asmx", "Download");
+			Assert.Equal(Today.AddDays(-2), DateTime.Parse(Settings.Value("//DownloadRules/LastDownTime")));
 		}
 
 		[Fact]
