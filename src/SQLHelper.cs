@@ -225,6 +225,7 @@ namespace Down
                 else
                 {
                     pageIndex = 1;
+                    TopCount = pageSize;
                 }
             }
             #endregion
@@ -251,12 +252,14 @@ namespace Down
         public void deleteOldPriceInfo(int HoldMonth, string connStr)
         {
             string strSql = "DELETE FROM [CaiLanZi] WHERE Time_id < @Time_id";
-            SqlConnection conn = new SqlConnection(connStr);
-            conn.Open();
-            SqlCommand cmd = new SqlCommand(strSql, conn);
-            cmd.Parameters.Add(new SqlParameter("@Time_id", DateTime.Now.AddMonths(HoldMonth * -1).ToShortDateString()));
-            cmd.ExecuteNonQuery();
-            conn.Close();
+            using (SqlConnection conn = new SqlConnection(connStr))
+            {
+                conn.Open();
+                SqlCommand cmd = new SqlCommand(strSql, conn);
+                cmd.Parameters.Add(new SqlParameter("@Time_id", DateTime.Now.AddMonths(HoldMonth * -1).ToString("yyyyMMdd")));
+                cmd.ExecuteNonQuery();
+                conn.Close();
+            }
         }
 
     }

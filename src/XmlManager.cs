@@ -334,7 +334,7 @@ namespace Down
 				StreamReader sr = new StreamReader(fileName, Encoding.GetEncoding("gb2312"));
 				string xmlstring = sr.ReadToEnd();
 				int strindex = xmlstring.IndexOf("<?");
-				xmlstring = xmlstring.Remove(0, strindex);
+				xmlstring = xmlstring.Remove(0, Math.Max(strindex, 0));
 				xmlstring = xmlstring.ToLower();
 				xmlstring = xmlstring.Replace("gbk", "gb2312");
 				xmlstring = xmlstring.Replace("'", "\"");
@@ -368,7 +368,7 @@ namespace Down
 			StreamReader sr = new StreamReader(fileName, Encoding.GetEncoding("gb2312"));
 			string xmlstring = sr.ReadToEnd();
 			int strindex = xmlstring.IndexOf("<?");
-			xmlstring = xmlstring.Remove(0, strindex);
+			xmlstring = xmlstring.Remove(0, Math.Max(strindex, 0));
 			xmlstring = xmlstring.ToLower();
 			xmlstring = xmlstring.Replace("gbk", "gb2312");
 			xmlstring = xmlstring.Replace("'", "\"");
@@ -400,7 +400,7 @@ namespace Down
 			string xmlstring = sr.ReadToEnd();
             string infoID,isNew;
 			int strindex = xmlstring.IndexOf("<?");
-			xmlstring = xmlstring.Remove(0, strindex);
+			xmlstring = xmlstring.Remove(0, Math.Max(strindex, 0));
 			xmlstring = xmlstring.ToLower();
 			xmlstring = xmlstring.Replace("gbk", "gb2312");
 			xmlstring = xmlstring.Replace("'", "\"");
@@ -452,7 +452,7 @@ namespace Down
                         parameters.Add(new SqlParameter(paramName, de.Value));
                     }
 				}
-                cmd = "INSERT INTO KejiXX ([ID]," + field.TrimEnd(",".ToCharArray()) + ") VALUES('" + DateTime.Now.ToString("yyyyMMddmmss") + DateTime.Now.ToString("yyyyMMddmmss") + rd.Next(8).ToString("d8") + "'," + value.TrimEnd(",".ToCharArray()) + ")";
+                cmd = "INSERT INTO KejiXX ([ID]," + field.TrimEnd(",".ToCharArray()) + ") VALUES('" + DateTime.Now.ToString("yyyyMMddHHmmss") + DateTime.Now.ToString("yyyyMMddmmss") + rd.Next(100000000).ToString("d8") + "'," + value.TrimEnd(",".ToCharArray()) + ")";
                 
 			}
 			else
