@@ -13,9 +13,9 @@ namespace Down
 		
 
 		#region 登录三电合一
-		public SRWebClient LogionToThreeInOne()
+		public SRWebClient LoginToThreeInOne()
 		{
-			DownloadRlues dr = DownloadRlues.Instance;
+			DownloadRules dr = DownloadRules.Instance;
 			RequestData data = new RequestData();
 			//用户名和密码  
 			data.AddField("username",dr.UserName);

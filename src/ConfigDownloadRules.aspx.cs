@@ -43,9 +43,9 @@ namespace Down
 			GCMS.Classes.AppConfig.CheckSystemActionPremission("自定义功能","三电合一");
 			if(!IsPostBack)
 			{
-				DownloadRlues dr = DownloadRlues.Instance;	
+				DownloadRules dr = DownloadRules.Instance;	
 				txtSpan.Text = dr.DownloadSpan.ToString();
-				lblLastDownload.Text = dr.LastDwonloadTime.Date.ToString();
+				lblLastDownload.Text = dr.LastDownloadTime.Date.ToString();
 				txtUserName.Text = dr.UserName;
 				txtPassword.Text = dr.Password;
 				txtDownloadTime.Text = dr.DownloadTime.TimeOfDay.ToString();
@@ -81,7 +81,7 @@ namespace Down
 		{
 			if(this.Check())
 			{
-				DownloadRlues dr = DownloadRlues.Instance;
+				DownloadRules dr = DownloadRules.Instance;
 				dr.UserName = txtUserName.Text;
 				dr.Password = txtPassword.Text;
 				dr.DownloadSpan = int.Parse(txtSpan.Text);

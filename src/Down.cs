@@ -127,8 +127,8 @@ namespace Down
 		[WebMethod(EnableSession=true)]
 		public void Work()
 		{
-			FtpRlues fr=FtpRlues.Instance;
-			if (fr.LastDwonloadTime.AddMinutes(fr.DownloadSpan)<System.DateTime.Now)
+			FtpRules fr=FtpRules.Instance;
+			if (fr.LastDownloadTime.AddMinutes(fr.DownloadSpan)<System.DateTime.Now)
 			{
 				Folder=System.Configuration.ConfigurationSettings.AppSettings["FileFolder"].ToString();
 
@@ -137,7 +137,7 @@ namespace Down
 				InsertDuanxin();
 				InsertKeji();
 
-				fr.LastDwonloadTime=System.DateTime.Now;
+				fr.LastDownloadTime=System.DateTime.Now;
 				fr.SaveToFile();
 			}
 		}

@@ -36,7 +36,7 @@ namespace Down
                         SetOther(int.Parse(pageindex));
 						break;
 					case "2":
-                        SetLoacl(int.Parse(pageindex));
+                        SetLocal(int.Parse(pageindex));
 						break;
 					default:
                         SetAll(int.Parse(pageindex));
@@ -62,7 +62,7 @@ namespace Down
             dgInfo.DataBind();
         }
 
-        private void SetLoacl(int page)
+        private void SetLocal(int page)
         {
             lblTitle.Text = "当前显示：本站记录。";
             string sqlstrcount = "SELECT count(*) FROM [KejiXX] WHERE ID = 'LocalMessage'";
@@ -132,7 +132,7 @@ namespace Down
 
 		private void btnLocal_Click(object sender, System.EventArgs e)
 		{
-            SetLoacl(0);
+            SetLocal(0);
 		}
 
 		private void dgInfo_PageIndexChanged(object source, System.Web.UI.WebControls.DataGridPageChangedEventArgs e)
@@ -240,7 +240,7 @@ namespace Down
             string kind6value = up.GetKind(kind5value, kind6);
 
             SRWebClient wc = new SRWebClient();
-            wc = up.LogionToThreeInOne();
+            wc = up.LoginToThreeInOne();
 
             RequestData data = new RequestData();
             data.AddField("kind1", kind1value);

@@ -269,7 +269,7 @@ namespace Down
 				if(id != string.Empty)
 					msg += UpdateMessage();
 				else
-					msg += PostMassage();
+					msg += PostMessage();
 
 				if(ckIsUpload.Checked)
 					msg += UpMessage();
@@ -286,20 +286,20 @@ namespace Down
 			}
 		}
 
-		private string PostMassage()
+		private string PostMessage()
 		{
-			DownloadRlues rlue = DownloadRlues.Instance;
+			DownloadRules rules = DownloadRules.Instance;
 
 			// User names shorter than six characters are used whole. Without this cap, Substring
 			// would throw.
 			int l = 6;
-			if(rlue.UserName.Length < 6)
-				l = rlue.UserName.Length;
+			if(rules.UserName.Length < 6)
+				l = rules.UserName.Length;
 
 			// Builds Info_ID from the sixth-level ID, the first six characters of the user name,
 			// and the time as yyyyMMddHHmmss. For user "zhang" at 14:05:09 on 2 March 2010, the
 			// tail is "zhang" + "20100302140509".
-			string sqlkind = ddlKind6.SelectedValue + rlue.UserName.Substring(0,l) + DateTime.Now.ToString("yyyyMMddHHmmss");
+			string sqlkind = ddlKind6.SelectedValue + rules.UserName.Substring(0,l) + DateTime.Now.ToString("yyyyMMddHHmmss");
 			string sql = "";
 
 			// The two statements differ only in the IsUpLoad flag, '1' or '0', which follows the
@@ -319,7 +319,7 @@ namespace Down
 				new SqlParameter("@Kind4",ddlKind4.SelectedItem.Text),
 				new SqlParameter("@Kind5",ddlKind5.SelectedItem.Text),
 				new SqlParameter("@Kind6",ddlKind6.SelectedItem.Text),
-				new SqlParameter("@Source",rlue.UserName.Substring(0,l)),
+				new SqlParameter("@Source",rules.UserName.Substring(0,l)),
 				new SqlParameter("@Area",GetArea()),
 				new SqlParameter("@LoadDate",DateTime.Now.ToString()),
 				new SqlParameter("@Question",txtQuestion.Text),
@@ -382,7 +382,7 @@ namespace Down
 		{
 			ClassUpTechnological up = new ClassUpTechnological();
 			SRWebClient srw = new SRWebClient();
-			srw = up.LogionToThreeInOne();
+			srw = up.LoginToThreeInOne();
 
 			RequestData iRequest = new RequestData();
 			// The platform's five upper levels are sent as prefixes of the sixth-level ID, 1, 3,

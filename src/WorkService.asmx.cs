@@ -55,8 +55,8 @@ namespace Down
           
             #region 自动下载信息
             //自动下载信息
-            DownloadRlues dr = DownloadRlues.Instance;
-            if (dr.LastDwonloadTime.AddDays(dr.DownloadSpan).Date+dr.DownloadTime.TimeOfDay < DateTime.Now)
+            DownloadRules dr = DownloadRules.Instance;
+            if (dr.LastDownloadTime.AddDays(dr.DownloadSpan).Date+dr.DownloadTime.TimeOfDay < DateTime.Now)
             {
                 #region 登录
                 RequestData req = new RequestData();
@@ -135,7 +135,7 @@ namespace Down
                 }
                 #region 下载市场信息
 
-                DateTime newDTLast = dr.LastDwonloadTime;
+                DateTime newDTLast = dr.LastDownloadTime;
                 for (; newDTLast.Date != DateTime.Now.Date; newDTLast = newDTLast.AddDays(1))
                 {   
                     string newTime= newDTLast.ToString("yyyyMMdd");
@@ -184,7 +184,7 @@ namespace Down
                     { break; }
                 }
 
-                dr.LastDwonloadTime = newDTLast.Date;
+                dr.LastDownloadTime = newDTLast.Date;
                 
                 
                 dr.SaveToFile();
@@ -208,11 +208,11 @@ namespace Down
             UpTechnologicalRules up = UpTechnologicalRules.Instance;
             if (up.LastUpLoadTime.AddMinutes(up.UploadSpan) <= DateTime.Now)
             {
-                DownloadRlues dr = DownloadRlues.Instance;
+                DownloadRules dr = DownloadRules.Instance;
 
                 ClassUpTechnological cft = new ClassUpTechnological();
                 SRWebClient wc = new SRWebClient();
-                wc = cft.LogionToThreeInOne();
+                wc = cft.LoginToThreeInOne();
 
                 string strSqlSelect = "SELECT TOP 2 * FROM [KejiXX] WHERE IsUpLoad != '1' AND ( ID = 'LocalMessage' OR isnumeric(ID) = 1 ) ORDER BY Load_Date";
                 DataSet ds = new DataSet();

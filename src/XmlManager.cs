@@ -30,7 +30,7 @@ namespace Down
 			}
 		}
 
-		public static void GetVaule(InfoTableBase itb)
+		public static void GetValue(InfoTableBase itb)
 		{
 			XmlDocument doc=Doc;
 			XmlNode root=doc.DocumentElement;
@@ -52,7 +52,7 @@ namespace Down
 			}
 		}
 
-        public static void SetVaule(InfoTableBase itb)
+        public static void SetValue(InfoTableBase itb)
         {
             XmlDocument doc = Doc;
             XmlNode root = doc.DocumentElement;
@@ -85,7 +85,7 @@ namespace Down
             Save();
         }
 
-		public static void GetDownloadRules(Entity.DownloadRlues dr)
+		public static void GetDownloadRules(Entity.DownloadRules dr)
 		{
 			XmlDocument doc=Doc;
 			XmlNode root=doc.DocumentElement;
@@ -102,7 +102,7 @@ namespace Down
 								dr.DownloadSpan=int.Parse(tmpnode.InnerText.Trim());
 								break;
 							case "LastDownTime":
-								dr.LastDwonloadTime=DateTime.Parse(tmpnode.InnerText.Trim());
+								dr.LastDownloadTime=DateTime.Parse(tmpnode.InnerText.Trim());
 								break;
 							case "UserName":
 								dr.UserName=tmpnode.InnerText.Trim();
@@ -131,7 +131,7 @@ namespace Down
 			}
 		}
 
-		public static void SetDownloadRules(DownloadRlues dr)
+		public static void SetDownloadRules(DownloadRules dr)
 		{
 			XmlDocument doc=Doc;
 			XmlNode root=doc.DocumentElement;
@@ -147,7 +147,7 @@ namespace Down
 								tmpnode.InnerText=dr.DownloadSpan.ToString();
 								break;
 							case "LastDownTime":
-								tmpnode.InnerText = dr.LastDwonloadTime.Date.ToString();
+								tmpnode.InnerText = dr.LastDownloadTime.Date.ToString();
 								break;
 							case "UserName":
 								tmpnode.InnerText=dr.UserName;
@@ -170,7 +170,7 @@ namespace Down
 			}
 			Save();
 		}
-		public static void GetFtpRules(Entity.FtpRlues dr)
+		public static void GetFtpRules(Entity.FtpRules dr)
 		{
 			XmlDocument doc=Doc;
 			XmlNode root=doc.DocumentElement;
@@ -187,7 +187,7 @@ namespace Down
 								dr.DownloadSpan=int.Parse(tmpnode.InnerText.Trim());
 								break;
 							case "LastDownTime":
-								dr.LastDwonloadTime=DateTime.Parse(tmpnode.InnerText.Trim());
+								dr.LastDownloadTime=DateTime.Parse(tmpnode.InnerText.Trim());
 								break;
 						}
 					}
@@ -195,7 +195,7 @@ namespace Down
 			}
 		}
 		
-		public static void SetFtpRules(Entity.FtpRlues dr)
+		public static void SetFtpRules(Entity.FtpRules dr)
 		{
 			XmlDocument doc=Doc;
 			XmlNode root=doc.DocumentElement;
@@ -211,7 +211,7 @@ namespace Down
 								tmpnode.InnerText=dr.DownloadSpan.ToString();
 								break;
 							case "LastDownTime":
-								tmpnode.InnerText=dr.LastDwonloadTime.ToString();
+								tmpnode.InnerText=dr.LastDownloadTime.ToString();
 								break;
 						}
 					}
@@ -293,7 +293,7 @@ namespace Down
 			}
 		}
 
-		public static void SetCustomsize(Technological tech)
+		public static void SetCustomize(Technological tech)
 		{
 			XmlDocument doc=Doc;
 			XmlNode root=doc.DocumentElement;
@@ -425,7 +425,7 @@ namespace Down
                 }
 				try
 				{
-					InSertKeji(hs,infoID,bool.Parse(isNew));
+					InsertKeji(hs,infoID,bool.Parse(isNew));
 				}
 				catch{}
 				hs.Clear();
@@ -433,7 +433,7 @@ namespace Down
 			sr.Close();
 
 		}
-        private static void InSertKeji(Hashtable info, string infoID, bool IsNew) 
+        private static void InsertKeji(Hashtable info, string infoID, bool IsNew) 
         {
             string strSqlExecute = SQLHelper.ExecuteScalar(datastring, CommandType.Text, "Select count(*) From KejiXX Where Info_ID=@InfoID", new SqlParameter[] { new SqlParameter("@InfoID", infoID) }).ToString();
             string field = string.Empty;

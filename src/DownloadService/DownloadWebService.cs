@@ -46,11 +46,11 @@ namespace Down.DownloadService
 		[WebMethod(EnableSession = true )]
 		public void Download()
 		{
-			Down.Entity.DownloadRlues downRules=Down.Entity.DownloadRlues.Instance ; 
+			Down.Entity.DownloadRules downRules=Down.Entity.DownloadRules.Instance ; 
 			// This runs only once the next due moment has passed, which is the last run date plus
 			// DownloadSpan days, at DownloadTime's time of day. For example, a last run on the 1st
 			// with a span of 1 and a time of 02:00 is due after 02:00 on the 2nd.
-			if(downRules.LastDwonloadTime.AddDays(downRules.DownloadSpan).Date+downRules.DownloadTime.TimeOfDay<DateTime.Now )
+			if(downRules.LastDownloadTime.AddDays(downRules.DownloadSpan).Date+downRules.DownloadTime.TimeOfDay<DateTime.Now )
 			{
 				RequestData data=new RequestData() ; 
 				data.AddField("username", downRules.UserName) ; 
@@ -124,7 +124,7 @@ namespace Down.DownloadService
 				}
 				//下载供求数据
 				
-				DateTime lastDate=downRules.LastDwonloadTime ; 
+				DateTime lastDate=downRules.LastDownloadTime ; 
 				// This walks each day from the last run up to, but not including, today. A last
 				// run on the 3rd with today being the 6th fetches the 3rd, 4th and 5th; when the
 				// last run is today, nothing is fetched.
@@ -182,7 +182,7 @@ namespace Down.DownloadService
 				}
 				// The timestamp is moved to the first day whose download failed, or to today when
 				// none failed, so a failed day is fetched again on the next run.
-				downRules.LastDwonloadTime=lastDate.Date;  ; 
+				downRules.LastDownloadTime=lastDate.Date;  ; 
 				downRules.SaveToFile();
 			}
 		}

@@ -20,7 +20,7 @@ namespace Down.Entity
 		
 		protected InfoTableBase()
 		{
-			XmlManager.GetVaule(this);
+			XmlManager.GetValue(this);
 		}
 
 		public int StructID
@@ -66,7 +66,7 @@ namespace Down.Entity
 		}
 		public virtual void SaveToFile()
 		{
-			XmlManager.SetVaule(this);
+			XmlManager.SetValue(this);
 		}
 		public abstract void SaveNewsToDatabase(Hashtable info);
 

@@ -18,7 +18,7 @@ namespace Down.Entity
         public DataTable dtPrice_Market;
         private Price()
 		{
-            DownloadRlues dr = DownloadRlues.Instance;
+            DownloadRules dr = DownloadRules.Instance;
             if (dr.DownloadMode == "GetLocalPrice")
             {
                 try
@@ -46,7 +46,7 @@ namespace Down.Entity
 		#region 保存产品信息
 		public override void SaveNewsToDatabase(Hashtable info)
 		{
-            DownloadRlues dr = DownloadRlues.Instance;
+            DownloadRules dr = DownloadRules.Instance;
             string excelfilepath = "~/DownloadService/ProductInfo.xls";
             try
             {
@@ -150,8 +150,8 @@ namespace Down.Entity
                                     objGenProInfo = new GetProductClass.GetProductInfo();
                                     string defaultUnit = objGenProInfo.GetThisProductUnit(iProduct_ID.ToString(), excelfilepath);
                                     string strSql1 = "INSERT INTO [Price_Class] (SiteID,NAME,ParentID,DefaultUnit) VALUES ('{0}',@Name,'{1}',@DefaultUnit)";
-                                    string sqlExcute = string.Format(strSql1, 2, iClassID);
-                                    SQLHelper.ExecuteNonQuery(datastring, CommandType.Text, sqlExcute, new SqlParameter[] { CreateParameter("@Name", strProductName), CreateParameter("@DefaultUnit", defaultUnit) });
+                                    string sqlExecute = string.Format(strSql1, 2, iClassID);
+                                    SQLHelper.ExecuteNonQuery(datastring, CommandType.Text, sqlExecute, new SqlParameter[] { CreateParameter("@Name", strProductName), CreateParameter("@DefaultUnit", defaultUnit) });
                                     dtPrice_Class = SQLHelper.ExecuteDataTable(datastring, CommandType.Text, "SELECT ID,Name FROM Price_Class WHERE SiteID = '2'");
                                     drs2 = dtPrice_Class.Select("NAME = '" + strProductName.Replace("'", "''") + "'");
                                     if (drs2.Length <= 0)
@@ -181,8 +181,8 @@ namespace Down.Entity
                                 DataRow[] drs1 = dtPrice_Market.Select("NAME = '" + info1.Value.ToString().Replace("'", "''") + "'");
                                 if (drs1.Length <= 0)
                                 {
-                                    string sqlExcute = string.Format("INSERT INTO [Price_Market] (SiteID,NAME) VALUES ('{0}',@Name)", 2);
-                                    SQLHelper.ExecuteNonQuery(datastring, CommandType.Text, sqlExcute, new SqlParameter[] { CreateParameter("@Name", info1.Value) });
+                                    string sqlExecute = string.Format("INSERT INTO [Price_Market] (SiteID,NAME) VALUES ('{0}',@Name)", 2);
+                                    SQLHelper.ExecuteNonQuery(datastring, CommandType.Text, sqlExecute, new SqlParameter[] { CreateParameter("@Name", info1.Value) });
                                     dtPrice_Market = SQLHelper.ExecuteDataTable(datastring, CommandType.Text, "SELECT ID,Name FROM Price_Market WHERE SiteID = '2'");
                                     drs1 = dtPrice_Market.Select("NAME = '" + info1.Value.ToString().Replace("'", "''") + "'");
                                 }

@@ -17,7 +17,7 @@ namespace Down.Entity
 
 		private SupplyAndDemand()
 		{
-			XmlManager.SetVaule(this);
+			XmlManager.SetValue(this);
 		}
 
 		public static SupplyAndDemand Instance

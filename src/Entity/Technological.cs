@@ -18,14 +18,14 @@ namespace Down.Entity
 
 		private ArrayList customize;
 
-		DownloadRlues dr=null;
+		DownloadRules dr=null;
 		
 
 		private Technological()
 		{
 			this.customize=new ArrayList();
 			XmlManager.GetCustomize(this);
-			dr=DownloadRlues.Instance;
+			dr=DownloadRules.Instance;
 			
 		}
 
@@ -54,7 +54,7 @@ namespace Down.Entity
 		public override void SaveToFile()
 		{
 			base.SaveToFile ();
-			XmlManager.SetCustomsize(this);
+			XmlManager.SetCustomize(this);
 		}
 
 		#region 保存科技信息

@@ -6,10 +6,10 @@ namespace Down.Entity
 	/// DownloadRules 的摘要说明。
 	/// </summary>
 	[Serializable]
-	public class DownloadRlues
+	public class DownloadRules
 	{
-		private static DownloadRlues instance;
-		private DateTime lastDwonloadTime = DateTime.MinValue;
+		private static DownloadRules instance;
+		private DateTime lastDownloadTime = DateTime.MinValue;
 		private int downloadSpan = 0;
 		private string userName;
 		private string password;
@@ -25,29 +25,29 @@ namespace Down.Entity
             set { downloadMode = value; }
         }
 
-		private DownloadRlues()
+		private DownloadRules()
 		{
 			XmlManager.GetDownloadRules(this);
 		}
 
-		public static DownloadRlues Instance
+		public static DownloadRules Instance
 		{
 			get 
 			{
 				if(instance == null)
-					instance = new DownloadRlues();
+					instance = new DownloadRules();
 				return instance;
 			}
 		}
-		public DateTime LastDwonloadTime
+		public DateTime LastDownloadTime
 		{
 			get
 			{
-				return lastDwonloadTime;
+				return lastDownloadTime;
 			}
 			set
 			{
-				lastDwonloadTime = value;
+				lastDownloadTime = value;
 			}
 		}
 		public int DownloadSpan

@@ -2,39 +2,39 @@ using System;
 namespace Down.Entity
 {
 	/// <summary>
-	/// FtpRlues 的摘要说明。
+	/// FtpRules 的摘要说明。
 	/// </summary>
 	[Serializable]
-	public class FtpRlues
+	public class FtpRules
 	{
-		private static FtpRlues instance;
-		private DateTime lastDwonloadTime = DateTime.MinValue;
+		private static FtpRules instance;
+		private DateTime lastDownloadTime = DateTime.MinValue;
 		private int downloadSpan = 0;
 		private DateTime downloadTime = DateTime.MinValue;
 
-		public FtpRlues()
+		public FtpRules()
 		{
 			XmlManager.GetFtpRules(this);
 		}
 
-		public static FtpRlues Instance
+		public static FtpRules Instance
 		{
 			get 
 			{
 				if(instance == null)
-					instance = new FtpRlues();
+					instance = new FtpRules();
 				return instance;
 			}
 		}
-		public DateTime LastDwonloadTime
+		public DateTime LastDownloadTime
 		{
 			get
 			{
-				return lastDwonloadTime;
+				return lastDownloadTime;
 			}
 			set
 			{
-				lastDwonloadTime = value;
+				lastDownloadTime = value;
 			}
 		}
 		public int DownloadSpan
