@@ -28,8 +28,8 @@ namespace Down
 			{
                 if (Request["pageindex"] != null && Request["pageindex"].ToString() != string.Empty) pageindex = Request["pageindex"].ToString();
                 if (Request["sqlstr"] != null && Request["sqlstr"].ToString() != string.Empty) sqlstr = Request["sqlstr"].ToString();
-				if (pageindex == string.Empty) pageindex = 0.ToString();
-				if (sqlstr == string.Empty) sqlstr = 0.ToString();
+				if (pageindex == string.Empty) pageindex = "0";
+				if (sqlstr == string.Empty) sqlstr = "0";
 				switch (sqlstr)
 				{
 					case "1":
@@ -56,7 +56,7 @@ namespace Down
             dgInfo.VirtualItemCount = int.Parse(SQLHelper.ExecuteScalar(StringHelper.Datastring, System.Data.CommandType.Text, sqlstrcount, null).ToString());
 
             lblSqlstr.Text = sqlstr;
-            lblSqlstrType.Text = 0.ToString();
+            lblSqlstrType.Text = "0";
             dgInfo.CurrentPageIndex = page;
             dgInfo.DataSource = SQLHelper.ExecuteDataTable(StringHelper.Datastring, sqlstr, 10, page, dgInfo.VirtualItemCount, "ID_Page", null);
             dgInfo.DataBind();
@@ -70,7 +70,7 @@ namespace Down
             dgInfo.VirtualItemCount = int.Parse(SQLHelper.ExecuteScalar(StringHelper.Datastring, System.Data.CommandType.Text, sqlstrcount, null).ToString());
 
             lblSqlstr.Text = sqlstr;
-            lblSqlstrType.Text = 2.ToString();
+            lblSqlstrType.Text = "2";
             dgInfo.CurrentPageIndex = page;
             dgInfo.DataSource = SQLHelper.ExecuteDataSet(StringHelper.Datastring, System.Data.CommandType.Text, sqlstr, 10, 0, null);
             dgInfo.DataSource = SQLHelper.ExecuteDataTable(StringHelper.Datastring, sqlstr, 10, page, dgInfo.VirtualItemCount, "ID_Page", null);
@@ -84,7 +84,7 @@ namespace Down
             dgInfo.VirtualItemCount = int.Parse(SQLHelper.ExecuteScalar(StringHelper.Datastring, System.Data.CommandType.Text, sqlstrcount, null).ToString());
 
             lblSqlstr.Text = sqlstr;
-            lblSqlstrType.Text = 1.ToString();
+            lblSqlstrType.Text = "1";
             dgInfo.CurrentPageIndex = page;
             dgInfo.DataSource = SQLHelper.ExecuteDataTable(StringHelper.Datastring, sqlstr, 10, page, dgInfo.VirtualItemCount, "ID_Page", null);
             dgInfo.DataBind();
@@ -239,8 +239,7 @@ namespace Down
             string kind5value = up.GetKind(kind4value, kind5);
             string kind6value = up.GetKind(kind5value, kind6);
 
-            SRWebClient wc = new SRWebClient();
-            wc = up.LoginToThreeInOne();
+            SRWebClient wc = up.LoginToThreeInOne();
 
             RequestData data = new RequestData();
             data.AddField("kind1", kind1value);

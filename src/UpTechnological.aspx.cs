@@ -381,8 +381,7 @@ namespace Down
 		private string UpMessage()
 		{
 			ClassUpTechnological up = new ClassUpTechnological();
-			SRWebClient srw = new SRWebClient();
-			srw = up.LoginToThreeInOne();
+			SRWebClient srw = up.LoginToThreeInOne();
 
 			RequestData iRequest = new RequestData();
 			// The platform's five upper levels are sent as prefixes of the sixth-level ID, 1, 3,

@@ -82,7 +82,7 @@ namespace Down
                 {
                     try
                     {
-                        price.deleteOldPriceInfo(int.Parse(dr.PriceInfoHoldMonth.ToString()));
+                        price.deleteOldPriceInfo(dr.PriceInfoHoldMonth);
                     }
                     catch
                     {
@@ -90,7 +90,7 @@ namespace Down
                     try
                     {
 
-                        supplyAndDemand.deleteOldGongQiuInfo(int.Parse(dr.GongQiuInfoHoldMonth.ToString()));
+                        supplyAndDemand.deleteOldGongQiuInfo(dr.GongQiuInfoHoldMonth);
                     }
                     catch
                     {
@@ -208,17 +208,12 @@ namespace Down
             UpTechnologicalRules up = UpTechnologicalRules.Instance;
             if (up.LastUpLoadTime.AddMinutes(up.UploadSpan) <= DateTime.Now)
             {
-                DownloadRules dr = DownloadRules.Instance;
-
                 ClassUpTechnological cft = new ClassUpTechnological();
-                SRWebClient wc = new SRWebClient();
-                wc = cft.LoginToThreeInOne();
+                SRWebClient wc = cft.LoginToThreeInOne();
 
                 string strSqlSelect = "SELECT TOP 2 * FROM [KejiXX] WHERE IsUpLoad != '1' AND ( ID = 'LocalMessage' OR isnumeric(ID) = 1 ) ORDER BY Load_Date";
-                DataSet ds = new DataSet();
-                ds = SQLHelper.ExecuteDataSet(StringHelper.Datastring, CommandType.Text, strSqlSelect, 10, 0, null);
-                DataTable dt = new DataTable();
-                dt = ds.Tables[0];
+                DataSet ds = SQLHelper.ExecuteDataSet(StringHelper.Datastring, CommandType.Text, strSqlSelect, 10, 0, null);
+                DataTable dt = ds.Tables[0];
                 foreach (DataRow tmprow in dt.Rows)
                 {
                     try

@@ -415,7 +415,6 @@ namespace Down
                 infoID = string.Empty;isNew=string.Empty;
                 foreach (XmlNode subnode in node.ChildNodes)
                 {
-                    string name = subnode.Attributes["name"].Value;
                     hs.Add(subnode.Attributes["name"].Value, subnode.InnerXml.Trim());
                     if (subnode.Attributes["name"].Value.ToLower() == "info_id")
                         infoID = subnode.InnerXml.Trim();

@@ -78,12 +78,12 @@ namespace Down.DownloadService
 				{
 					try
 					{
-						priceConfig.deleteOldPriceInfo(int.Parse(downRules.PriceInfoHoldMonth.ToString() ));
+						priceConfig.deleteOldPriceInfo(downRules.PriceInfoHoldMonth);
 					}
 					catch{}
 					try
 					{
-						supplyDemand.deleteOldGongQiuInfo(int.Parse(downRules.GongQiuInfoHoldMonth.ToString()));
+						supplyDemand.deleteOldGongQiuInfo(downRules.GongQiuInfoHoldMonth);
 					}
 					catch{}
 					// Each subscribed ID is handled separately and its failures are swallowed, so
@@ -182,7 +182,7 @@ namespace Down.DownloadService
 				}
 				// The timestamp is moved to the first day whose download failed, or to today when
 				// none failed, so a failed day is fetched again on the next run.
-				downRules.LastDownloadTime=lastDate.Date;  ; 
+				downRules.LastDownloadTime=lastDate.Date; 
 				downRules.SaveToFile();
 			}
 		}

@@ -84,7 +84,7 @@ namespace Down.Entity
                 string strAreaID = "650000";
                 if (0 == (int.Parse(strAreaID[strAreaID.Length - 1].ToString()) + int.Parse(strAreaID[strAreaID.Length - 2].ToString())))
                 {
-                    strAreaID = strAreaID.TrimEnd('0').TrimEnd('0').ToString();
+                    strAreaID = strAreaID.TrimEnd('0').TrimEnd('0');
                 }
                 if (info["area_id"].ToString().StartsWith(strAreaID))
                 {
@@ -103,9 +103,8 @@ namespace Down.Entity
                                 parameters.Add(CreateParameter("@PostDate", info1.Value.ToString()));
                                 break;
                             case "product_id":
-                                int iProduct_ID = 0;
+                                int iProduct_ID = int.Parse(info1.Value.ToString());
                                 int iClassID = 0;
-                                iProduct_ID = int.Parse(info1.Value.ToString());
                                 string typeName = "其它";
                                 switch (info1.Value.ToString()[0].ToString())
                                 {
